@@ -1,0 +1,17 @@
+using TMPro;
+using UnityEngine;
+
+public class ScoreBehaviour : MonoBehaviour
+{
+    // Start is called before the first frame update
+    void Start()
+    {
+        
+    }
+
+    // Update is called once per frame
+    void Update()
+    {
+        
+    }
+}

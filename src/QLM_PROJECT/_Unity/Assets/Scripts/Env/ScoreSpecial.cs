@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ScoreSpecial : MonoBehaviour
+{
+    void Start()
+    {
+    }
+
+    void Update()
+    {
+        GetComponent<Text>().text = Variables.specialScore.ToString("F0");
+    }
+}
