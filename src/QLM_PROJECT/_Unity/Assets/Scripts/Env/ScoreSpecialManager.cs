@@ -54,6 +54,7 @@ public class ScoreSpecialManager : MonoBehaviour
         {
             Variables.specialScore = 0;
         }
+        StartCoroutine(Reappears());
     }
 
     IEnumerator TimeCount_Coroutine()

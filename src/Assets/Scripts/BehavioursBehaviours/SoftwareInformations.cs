@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class SoftwareInformations : MonoBehaviour
+{
+    public Sprite softwareLogo_FR;
+    public Sprite softwareLogo_EN;
+}

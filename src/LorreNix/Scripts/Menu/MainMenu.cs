@@ -1,0 +1,16 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace LorreNix.Menu
+{
+    public class MainMenu : MonoBehaviour
+    {
+        public Sprite softwareLogo;
+        [SerializeField] private Image logo;
+
+        void Update()
+        {
+            logo.sprite = softwareLogo;
+        }
+    }
+}

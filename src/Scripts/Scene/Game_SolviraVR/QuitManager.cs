@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class QuitManager : MonoBehaviour
+{
+    public void Quit()
+    {
+        Application.Quit();
+    }
+}
