@@ -74,6 +74,7 @@ public class GameTests
         World.Run("hit 0 0", "wait 2.1");
         SpawnerTarget target = Assert.Single(Spawned());
         World.Run("wait 1.8");
+        Assert.InRange(Model(target).localScale.x, 0.5f, 0.99f);
         Assert.Equal(0, Variables.nbMissedTarget);
         Assert.False(target.isBeingDead);
         World.Run("wait 0.2");

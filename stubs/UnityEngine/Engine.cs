@@ -351,14 +351,14 @@ namespace UnityEngine
                 case string _: return value;
             }
             Type type = value.GetType();
-            return type.IsClass && type.IsSerializable ? typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null) : value;
+            return type.IsClass && type.IsDefined(typeof(SerializableAttribute), false) ? typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(value, null) : value;
         }
 
         static IEnumerable<FieldInfo> SerializedFields(Type type)
         {
             for (Type t = type; t != null && t != typeof(Object); t = t.BaseType)
                 foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!field.IsNotSerialized && !field.IsInitOnly && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
+                    if (!field.IsDefined(typeof(NonSerializedAttribute)) && !field.IsInitOnly && (field.IsPublic || field.IsDefined(typeof(SerializeField))))
                         yield return field;
         }
 
@@ -372,7 +372,7 @@ namespace UnityEngine
                 if (type == typeof(string)) field.SetValue(component, "");
                 else if (type.IsArray) field.SetValue(component, Array.CreateInstance(type.GetElementType(), 0));
                 else if (type.IsClass && !type.IsAbstract && !typeof(Object).IsAssignableFrom(type) && !typeof(Delegate).IsAssignableFrom(type)
-                    && (type.IsSerializable || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) && type.GetConstructor(Type.EmptyTypes) != null)
+                    && (type.IsDefined(typeof(SerializableAttribute), false) || type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)) && type.GetConstructor(Type.EmptyTypes) != null)
                     field.SetValue(component, Activator.CreateInstance(type));
             }
         }
