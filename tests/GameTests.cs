@@ -210,11 +210,13 @@ public class GameTests
     public void SpecialMovingTarget() // J12
     {
         World.Start(1);
-        World.Run("wait 0.1", "select modes 4", "wait 2.5", "click buttonStart", "wait 0.5");
+        Variables.highScore = 7;
+        World.Run("wait 0.1", "toggle advancedSettings on", "select modes 4", "slide amplitudeV 20", "wait 2.5", "click buttonStart", "wait 0.5");
         Assert.False(World.Get<GameUISolviraManager>("GameUISolviraManager").GameStarted);
+        Assert.Equal(10, GameObject.Find("targetsSpecial").GetComponentsInChildren<SpawnerTarget>().Count(s => s.isInTheAmplitudeV && s.isInTheAmplitude));
         SpawnerTarget special = Assert.Single(Spawned());
         Assert.Equal("SpecialTarget", special.name);
-        Assert.Equal("0", Text("ScoreSpecial"));
+        Assert.Equal(("0", "7"), (Text("ScoreSpecial"), Text("HighScore")));
         Assert.Null(GameObject.Find("TimeSpecial"));
         Assert.Equal(30, World.Get<RectTransform>("ScoreSpecial").anchoredPosition.y);
         Vector3 start = special.transform.position;
