@@ -385,7 +385,6 @@ namespace UnityEngine
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime => Engine.FrameTime;
         public static float time => (float)now;
-        public static float unscaledTime => (float)unscaledNow;
     }
 
     public enum KeyCode { C }
@@ -402,7 +401,6 @@ namespace UnityEngine
     {
         public static void Log(object message) => Console.WriteLine(message);
         public static void LogWarning(object message) => Console.WriteLine(message);
-        public static void LogError(object message) => Engine.LogError(message?.ToString());
     }
 
     /// <summary>Editor drawing: nothing is drawn in a build.</summary>
@@ -419,9 +417,7 @@ namespace UnityEngine
         public static void Quit() => Engine.quitRequested = true;
     }
 
-    public class YieldInstruction { }
-
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour owner;
         internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
@@ -431,7 +427,7 @@ namespace UnityEngine
         internal Coroutine waitFor;
     }
 
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal readonly float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
@@ -443,7 +439,7 @@ namespace UnityEngine
         public WaitForSecondsRealtime(float time) { seconds = time; }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForEndOfFrame { }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }

@@ -133,12 +133,10 @@ namespace UnityEngine
         public override string name { get => gameObjectValue.name; set => gameObjectValue.name = value; }
         public string tag { get => gameObjectValue.tag; set => gameObjectValue.tag = value; }
 
-        public bool CompareTag(string tag) => gameObjectValue.CompareTag(tag);
         public T GetComponent<T>() => gameObjectValue.GetComponent<T>();
         public T GetComponentInParent<T>() => gameObjectValue.GetComponentInParent<T>();
         public T[] GetComponentsInChildren<T>() => gameObjectValue.GetComponentsInChildren<T>();
         public void SendMessageUpwards(string methodName, object value) => gameObjectValue.SendMessageUpwards(methodName, value);
-        public void BroadcastMessage(string methodName, object parameter) => gameObjectValue.BroadcastMessage(methodName, parameter);
     }
 
     public class Behaviour : Component
@@ -155,7 +153,7 @@ namespace UnityEngine
         {
             if (!gameObject.activeInHierarchy)
             {
-                Debug.LogError($"Coroutine couldn't be started because the game object '{name}' is inactive!");
+                Engine.LogError($"Coroutine couldn't be started because the game object '{name}' is inactive!");
                 return null;
             }
             return Engine.StartCoroutine(this, routine);
@@ -210,7 +208,6 @@ namespace UnityEngine
             newParent.children.Add(this);
         }
 
-        public int childCount => children.Count;
         public Transform GetChild(int index) => children[index];
         public int GetSiblingIndex() => parentValue is null ? 0 : parentValue.children.IndexOf(this);
 

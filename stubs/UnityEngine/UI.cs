@@ -19,7 +19,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction> listeners = new List<UnityAction>();
         public void AddListener(UnityAction call) => listeners.Add(call);
-        public void RemoveListener(UnityAction call) => listeners.Remove(call);
         public void Invoke() { foreach (UnityAction call in listeners.ToList()) call(); }
     }
 
@@ -28,7 +27,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0>> listeners = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => listeners.Remove(call);
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> call in listeners.ToList()) call(arg0); }
     }
 
@@ -37,7 +35,6 @@ namespace UnityEngine.Events
     {
         readonly List<UnityAction<T0, T1, T2>> listeners = new List<UnityAction<T0, T1, T2>>();
         public void AddListener(UnityAction<T0, T1, T2> call) => listeners.Add(call);
-        public void RemoveListener(UnityAction<T0, T1, T2> call) => listeners.Remove(call);
         public void Invoke(T0 arg0, T1 arg1, T2 arg2) { foreach (UnityAction<T0, T1, T2> call in listeners.ToList()) call(arg0, arg1, arg2); }
     }
 }
