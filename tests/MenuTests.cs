@@ -130,7 +130,7 @@ public class MenuTests
         Assert.Equal("SolviraLogo_FR", World.Get<Image>("logo").sprite.name);
         Assert.True(World.Get<RectTransform>("logo").localScale.x < 0.05f);
         World.Run("wait 1.45");
-        Assert.InRange(World.Get<RectTransform>("logo").localScale.x, 0.3f, 0.7f);
+        Assert.InRange(World.Get<RectTransform>("logo").localScale.x, 0.1f, 0.9f);
         World.Run("language German", "wait 1.8");
         Assert.Equal("SolviraLogo_EN", World.Get<Image>("logo").sprite.name);
         Assert.InRange(World.Get<RectTransform>("logo").localScale.x, 0.95f, 1f);

@@ -23,7 +23,7 @@ namespace UnityEngine
         internal static readonly HashSet<string> pressed = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
         internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
         static readonly List<(Object obj, float time)> pendingDestroys = new List<(Object, float)>();
-        static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+        static readonly Dictionary<(Type, string, int), MethodInfo> methods = new Dictionary<(Type, string, int), MethodInfo>();
         static readonly Stopwatch clock = Stopwatch.StartNew();
         static double nextFrameAt, fixedAccumulator;
         static int holdAwake, frameCount;
@@ -172,11 +172,11 @@ namespace UnityEngine
 
         static MethodInfo Find(Type type, string name, int maxParameters)
         {
-            if (methods.TryGetValue((type, name), out MethodInfo found)) return found;
+            if (methods.TryGetValue((type, name, maxParameters), out MethodInfo found)) return found;
             for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
                 found = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
                     .FirstOrDefault(m => m.Name == name && m.GetParameters().Length <= maxParameters);
-            return methods[(type, name)] = found;
+            return methods[(type, name, maxParameters)] = found;
         }
 
         static object Call(MonoBehaviour b, string name)

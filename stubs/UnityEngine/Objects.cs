@@ -186,6 +186,7 @@ namespace UnityEngine
 
         public void SetParent(Transform newParent)
         {
+            if (ReferenceEquals(newParent, parentValue)) return;
             Vector3 worldPosition = position, worldScale = lossyScale;
             Quaternion worldRotation = rotation;
             parentValue?.children.Remove(this);
