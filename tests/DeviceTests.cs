@@ -22,6 +22,7 @@ public class DeviceTests
         World.Run("wait 0.1");
         Transform a = GameObject.Find("Tracker_A").transform, b = GameObject.Find("Tracker_B").transform;
         Assert.Same(GameObject.Find("TrackersManager").transform, a.parent);
+        Assert.Equal((int)VRDevices.All.First(d => d.serialNumber == "A").index, a.GetComponent<SteamVR_TrackedObject>().index);
         Assert.Equal(new[] { "A", "B" }, TrackersManager.GetTrackers().Select(t => t.ID));
         Assert.True(TrackersManager.AreAllTrackersConnected());
         Assert.Same(a, realLeft.parent);
