@@ -50,6 +50,30 @@ public class DeviceTests
     }
 
     [Fact]
+    public void TrackerRevisionsAndTheOverride() // J14: which revision is new, and a new tracker taking a lost one's place
+    {
+        World.Start();
+        uint Tracker(string serial, string revision) => VRDevices.Add(ETrackedDeviceClass.GenericTracker, serial, "{htc}vr_tracker_vive_3_0", revision).index;
+        Assert.False(TrackersManager.IsNewVersion(Tracker("old", "product 129 rev 1.5.0 lot 2000/0/0 0")));
+        Assert.True(TrackersManager.IsNewVersion(Tracker("new", "product 133 rev 2.1.0 lot 2021/01/01 0")));
+        Assert.False(TrackersManager.IsNewVersion(Tracker("odd", "unknown")));
+        Assert.True(TrackersManager.IsNewVersion(15));
+
+        World.Start(1);
+        World.Run("tracker A on", "tracker B on", "wait 0.1", "tracker A off", "wait 0.1");
+        Assert.False(TrackersManager.AreAllTrackersConnected());
+        TrackersManager.instance.canOverrideDevice = false;
+        World.Run("tracker C on", "wait 0.1");
+        Assert.Equal(("A", -1), (TrackersManager.GetTracker(0).ID, TrackersManager.GetTracker(0).SteamVR_Index));
+        TrackersManager.instance.canOverrideDevice = true;
+        World.Run("wait 0.1");
+        int indexOfC = (int)VRDevices.All.First(d => d.serialNumber == "C").index;
+        Assert.Equal(("C", indexOfC), (TrackersManager.GetTracker(0).ID, TrackersManager.GetTracker(0).SteamVR_Index));
+        Assert.Equal("B", TrackersManager.GetTracker(1).ID);
+        Assert.True(TrackersManager.AreAllTrackersConnected() && TrackersManager.IsTrackerConnected(0));
+    }
+
+    [Fact]
     public void ControllersShowHandsAndBow() // J15
     {
         World.Start();

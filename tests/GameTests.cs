@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,6 +12,8 @@ public class GameTests
     static Transform Model(SpawnerTarget spawner) => spawner.GetComponentsInChildren<ScoreTarget>().First().transform.parent;
     static string Text(string name) => World.Get<Text>(name).text;
     static float BlockViewAlpha() => World.Get<Renderer>("BlockView").material.color.a;
+    static UnityEvent HasRecentered() => (UnityEvent)typeof(ResetView).GetField("HasRecentered", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+        .GetValue(World.Get<ResetView>("ResetView"));
 
     [Fact]
     public void StartPauseResume() // J4
@@ -64,6 +67,41 @@ public class GameTests
         Assert.Equal("+6", Engine.SceneObjects.Last(o => o.name == "ScorePopup(Clone)").GetComponent<Text>().text);
         Assert.Equal(("16", "78", 2), (Text("ScoreTextSign"), Text("accuracyText"), Variables.nbSucceedTarget));
         Assert.Equal(0.5528f, Variables.accuracyValues[1], 3);
+    }
+
+    [Fact]
+    public void ScoreRules() // J5: the panel before anything is counted, the accuracy floor, the score floor
+    {
+        World.Start(1);
+        World.Run("wait 0.1", "click buttonStart", "wait 3");
+        Assert.Equal(("", "0", "0.0"), (Text("scoreText"), Text("accuracyText"), Text("reactionTimeText")));
+        World.Run("hit 0.6 0", "wait 0.1");
+        Assert.Equal(0.1f, Assert.Single(Variables.accuracyValues), 3);
+        Assert.Equal(("+1", "1", "10"), (World.Get<Text>("ScorePopup(Clone)").text, Text("ScoreTextSign"), Text("accuracyText")));
+        World.Get<ScoreManager>("ScoreManager").SpawnScoreOnPosition(new Vector3(0, 1.6f, 10), -5);
+        World.Run("wait 0.02");
+        Assert.Equal(0, Variables.userScore);
+        Assert.Equal("0", Text("ScoreTextSign"));
+    }
+
+    [Fact]
+    public void SpawnersFollowTheAmplitude() // J4, J8: the spawners inside the horizontal amplitude, and the next ones to spawn
+    {
+        World.Start(1);
+        World.Run("wait 0.1", "select modes 2", "wait 2.5");
+        SpawnerManager manager = World.Get<SpawnerManager>("SpawnerManager");
+        string InRange(float amplitude) => string.Concat(manager.GetAllSpawners(amplitude).Select(s => s.name.Replace("targetsNormal", "")));
+        Assert.Equal(("34", "2345", "123456", "01234567"), (InRange(90), InRange(180), InRange(300), InRange(359)));
+
+        Variables.amplitude = 180;
+        manager.UpdateAmplitude();
+        GameObject.Find("targetsNormal5").GetComponent<SpawnerTarget>().probabilitySpawn = 0;
+        GameObject first = manager.GetNextSpawners(2)[0];
+        List<GameObject> next = manager.GetNextSpawners(5);
+        Assert.Equal(2, next.Count);
+        Assert.DoesNotContain(first, next);
+        Assert.DoesNotContain(GameObject.Find("targetsNormal5"), next);
+        Assert.Single(manager.GetNextSpawners(1));
     }
 
     [Fact]
@@ -230,7 +268,9 @@ public class GameTests
         Assert.Equal(10f, Variables.specialScore);
         Assert.True(World.Get<GameUISolviraManager>("GameUISolviraManager").GameStarted);
         Assert.InRange(special.transform.localScale.x, 0.4f, 0.6f);
+        Assert.Equal("", World.Run("hit 0 0"));
         World.Run("wait 0.6");
+        Assert.Equal(10f, Variables.specialScore);
         Assert.Equal(0, special.transform.localScale.x);
         Assert.Empty(GameObject.FindGameObjectsWithTag("projectile"));
         World.Run("wait 4.1");
@@ -281,8 +321,7 @@ public class GameTests
     {
         World.Start(1);
         int recentered = 0;
-        ((UnityEvent)typeof(ResetView).GetField("HasRecentered", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-            .GetValue(World.Get<ResetView>("ResetView"))).AddListener(() => recentered++);
+        HasRecentered().AddListener(() => recentered++);
         Transform camera = GameObject.Find("VRCamera").transform;
         camera.localPosition = new Vector3(1, 1.6f, 2);
         camera.localRotation = Quaternion.Euler(0, 30, 0);
@@ -291,5 +330,24 @@ public class GameTests
         World.Near(new Vector3(0, 1.6f, 0), camera.position);
         World.Run("press \"joystick button 7\"", "click recenter", "wait 0.02");
         Assert.Equal(3, recentered);
+    }
+
+    [Fact]
+    public void RecenterWithoutTheRig() // J16: with the headset's camera gone, the rig stays and the event does not fire
+    {
+        World.Start(1);
+        int recentered = 0;
+        HasRecentered().AddListener(() => recentered++);
+        Transform player = GameObject.Find("Player").transform;
+        player.position = new Vector3(1, 0, 2);
+        Object.Destroy(GameObject.Find("VRCamera"));
+        System.IO.StringWriter log = new System.IO.StringWriter();
+        System.IO.TextWriter console = System.Console.Out;
+        System.Console.SetOut(log);
+        try { World.Run("wait 0.02", "click recenter", "wait 0.02"); }
+        finally { System.Console.SetOut(console); }
+        Assert.Contains("Error: SteamVR objects not found!", log.ToString());
+        Assert.Equal(0, recentered);
+        World.Near(new Vector3(1, 0, 2), player.position);
     }
 }
