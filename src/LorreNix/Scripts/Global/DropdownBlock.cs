@@ -5,11 +5,9 @@ namespace LorreNix.Parameters
     public class DropdownBlock : MonoBehaviour
     {
         public UnityEventInt OnValueChanged;
-        private int selectedIndex;
 
         public void SetSelectedIndex(int index)
         {
-            selectedIndex = index;
             OnValueChanged.Invoke(index);
         }
 
