@@ -150,6 +150,10 @@ public class GameTests
         Assert.Equal(Variables.Level.SUPEREASY, Variables.currentLevel);
         Assert.False(Variables.showArrowDirection);
         Assert.True(GameObject.Find("envSuperEasy") && !GameObject.Find("tAmplitude") && !GameObject.Find("envSpecial"));
+
+        World.Run("select modes 4", "wait 2.5", "select modes 0");
+        Assert.Contains("level=SUPEREASY started=True", World.Run("wait 3"));
+        Assert.Equal("targetsSuperEasy", Assert.Single(Spawned()).transform.parent.name);
     }
 
     [Fact]

@@ -292,13 +292,14 @@ public class GameUISolviraManager : MonoBehaviour
         spawnerManager.UpdateAmplitude();
 
 
-        if (this._gameStarted)
+        bool running = this._gameStarted || spawnerManager.IsStarted;
+        if (running)
         {
             spawnerManager.StopGame();
         }
         environmentManager.ChangeEnvironment(Variables.currentLevel);
 
-        if (this._gameStarted)
+        if (running)
         {
             this.StartCoroutine(this.StartGame_Coroutine());
         }
