@@ -49,25 +49,37 @@ public static class Game
                     Engine.SetAxis(words[1], 0);
                     return "";
                 case "click": return Use<Button>(words[1], button => button.onClick.Invoke());
-                case "toggle": return Use<Toggle>(words[1], toggle => toggle.isOn = words[2] == "on");
-                case "slide": return Use<Slider>(words[1], slider => slider.value = Number(words[2]));
-                case "select": return Use<DropdownBlock>(words[1], dropdown => dropdown.SetSelectedIndex(int.Parse(words[2])));
+                case "toggle":
+                    bool isOn = OnOff(words[2]);
+                    return Use<Toggle>(words[1], toggle => toggle.isOn = isOn);
+                case "slide":
+                    float value = Number(words[2]);
+                    return Use<Slider>(words[1], slider => slider.value = value);
+                case "select":
+                    int index = int.Parse(words[2]);
+                    return Use<DropdownBlock>(words[1], dropdown => dropdown.SetSelectedIndex(index));
                 case "hit": return Hit(Number(words[1]), Number(words[2]));
                 case "controller":
-                    SteamVR_Input_Sources hand = words[1] == "left" ? SteamVR_Input_Sources.LeftHand : SteamVR_Input_Sources.RightHand;
+                    SteamVR_Input_Sources hand = words[1] == "left" ? SteamVR_Input_Sources.LeftHand
+                        : words[1] == "right" ? SteamVR_Input_Sources.RightHand : throw new FormatException();
+                    bool connected = OnOff(words[2]);
                     TrackedDevice controller = VRDevices.All.First(d => d.deviceClass == ETrackedDeviceClass.Controller && d.hand == hand);
-                    Engine.Frame(() => VRDevices.SetConnected(controller, words[2] == "on"));
+                    Engine.Frame(() => VRDevices.SetConnected(controller, connected));
                     return "";
                 case "tracker":
+                    bool tracked = OnOff(words[2]);
                     TrackedDevice tracker = VRDevices.All.FirstOrDefault(d => d.serialNumber == words[1]);
                     Engine.Frame(() =>
                     {
-                        if (tracker != null) VRDevices.SetConnected(tracker, words[2] == "on");
-                        else if (words[2] == "on") VRDevices.Add(ETrackedDeviceClass.GenericTracker, words[1], "{htc}vr_tracker_vive_1_0", "product 129 rev 1.5.0 lot 2000/0/0 0");
+                        if (tracker != null) VRDevices.SetConnected(tracker, tracked);
+                        else if (tracked) VRDevices.Add(ETrackedDeviceClass.GenericTracker, words[1], "{htc}vr_tracker_vive_1_0", "product 129 rev 1.5.0 lot 2000/0/0 0");
                     });
                     return "";
                 case "language": LocalizationManager.CurrentLanguage = words[1]; return "";
-                case "scene": Engine.Frame(() => SceneManager.LoadScene(int.Parse(words[1]))); return Status();
+                case "scene":
+                    int scene = int.Parse(words[1]);
+                    Engine.Frame(() => SceneManager.LoadScene(scene));
+                    return Status();
                 default: return "unknown command: " + words[0] + " (commands: " + Commands + ")";
             }
         }
@@ -78,6 +90,8 @@ public static class Game
     }
 
     static float Number(string text) => float.Parse(text, CultureInfo.InvariantCulture);
+
+    static bool OnOff(string word) => word == "on" ? true : word == "off" ? false : throw new FormatException();
 
     /// <summary>Acts on a shown widget during one frame; a widget that is not interactable refuses.</summary>
     static string Use<T>(string name, Action<T> action) where T : Component
@@ -93,6 +107,7 @@ public static class Game
     /// <summary>A released arrow hits the oldest target that can be hit, at X, Y target diameters from its centre, and sticks in it.</summary>
     static string Hit(float x, float y)
     {
+        if (Time.timeScale == 0) return "time is stopped: no arrow flies";
         GameObject target = GameObject.FindGameObjectsWithTag("Target").FirstOrDefault(t => t.GetComponent<MeshCollider>().enabled && t.transform.lossyScale.x > 0);
         if (target == null) return "no target to hit";
         Transform body = target.transform.parent;

@@ -37,9 +37,21 @@ public class GameTests
         World.Run("wait 2");
         Assert.Equal(0, Time.timeScale);
         Assert.Equal(elapsed, Variables.timeElapsed);
+        Assert.Equal("time is stopped: no arrow flies", World.Run("hit 0 0"));
         World.Run("click buttonStart", "wait 1");
         Assert.Equal(1, Time.timeScale);
         Assert.InRange(Variables.timeElapsed, elapsed + 0.9f, elapsed + 1.1f);
+        Assert.Empty(Engine.Errors);
+    }
+
+    [Fact]
+    public void BadArgumentsChangeNothing() // the host's commands read their arguments before their frame
+    {
+        World.Start(1);
+        World.Run("wait 0.1", "toggle advancedSettings on");
+        foreach (string command in new[] { "select modes x", "controller left", "controller banana off", "toggle trajectory maybe" })
+            Assert.Equal("bad arguments: " + command, World.Run(command));
+        Assert.True(Valve.VR.VRDevices.All.All(device => device.connected) && World.Get<Toggle>("trajectory").isOn);
         Assert.Empty(Engine.Errors);
     }
 

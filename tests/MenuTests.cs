@@ -14,7 +14,8 @@ public class MenuTests
     public void MenuSetUpReachesTheGame() // J1
     {
         World.Start();
-        World.Run("wait 0.1", "toggle togglesDifficulty2 on");
+        Assert.False(World.Get<Toggle>("advancedSettings").isOn || World.Get<Slider>("scale").interactable);
+        World.Run("wait 0.1", "toggle advancedSettings on", "toggle togglesDifficulty2 on");
         Assert.Equal(Variables.Level.NORMAL, Variables.currentLevel);
         Assert.Equal(40f, World.Get<SliderBlock>("shoulderStretch").GetValue());
         Assert.Equal(0.4f, Variables.maxPatientPull, 3);
@@ -46,9 +47,10 @@ public class MenuTests
         Assert.Equal((Color)new Color32(185, 185, 185, 255), World.Get<Text>("amplitudeV").color);
         Assert.Equal("amplitudeV is not interactable", World.Run("slide amplitudeV 30"));
 
-        World.Run("click startButton", "wait 0.1");
+        World.Run("toggle advancedSettings on", "click startButton", "wait 0.1");
         Assert.Equal(1, Engine.SceneIndex);
         Assert.Equal(Variables.Level.SPECIAL, Variables.currentLevel);
+        Assert.True(World.Get<Toggle>("advancedSettings").isOn && World.Get<Slider>("scale").interactable);
         Assert.Equal("Longbow(Clone)", World.Get<Hand>("TrackerLeft").currentAttachedObject.name);
         Assert.Equal("60 s", World.Get<Text>("timer").text);
         Assert.Empty(Engine.Errors);

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 namespace LorreNix.Menu
@@ -11,6 +12,11 @@ namespace LorreNix.Menu
         void Update()
         {
             logo.sprite = softwareLogo;
+        }
+
+        public void LoadScene(int sceneIndex)
+        {
+            SceneManager.LoadScene(sceneIndex);
         }
     }
 }
