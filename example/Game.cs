@@ -57,6 +57,7 @@ public static class Game
                     return Use<Slider>(words[1], slider => slider.value = value);
                 case "select":
                     int index = int.Parse(words[2]);
+                    if (Scenes.DropdownOptions.TryGetValue(words[1], out int options) && (index < 0 || index >= options)) throw new FormatException();
                     return Use<DropdownBlock>(words[1], dropdown => dropdown.SetSelectedIndex(index));
                 case "hit": return Hit(Number(words[1]), Number(words[2]));
                 case "controller":

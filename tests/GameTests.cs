@@ -49,7 +49,7 @@ public class GameTests
     {
         World.Start(1);
         World.Run("wait 0.1", "toggle advancedSettings on");
-        foreach (string command in new[] { "select modes x", "controller left", "controller banana off", "toggle trajectory maybe" })
+        foreach (string command in new[] { "select modes x", "select modes 7", "controller left", "controller banana off", "toggle trajectory maybe" })
             Assert.Equal("bad arguments: " + command, World.Run(command));
         Assert.True(Valve.VR.VRDevices.All.All(device => device.connected) && World.Get<Toggle>("trajectory").isOn);
         Assert.Empty(Engine.Errors);
