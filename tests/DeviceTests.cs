@@ -47,6 +47,12 @@ public class DeviceTests
         Assert.Same(b, realRight.parent);
         World.Run("tracker A on", "wait 0.1");
         Assert.Same(a, realLeft.parent);
+
+        World.Run("toggle advancedSettings on", "slide bowAngle 20", "slide bowAngle2 -10", "select positionBow 1", "wait 0.1");
+        Transform offHand = World.Get<Hand>("TrackerLeft").transform.parent.parent;
+        Assert.Equal("Longbow(Clone)", World.Get<Hand>("TrackerRight").currentAttachedObject.name);
+        World.Near(new Vector3(0, 0, 20), offHand.localEulerAngles);
+        World.Near(new Vector3(10, 0, 0), offHand.parent.localEulerAngles);
     }
 
     [Fact]
@@ -69,6 +75,7 @@ public class DeviceTests
         World.Run("wait 0.1");
         int indexOfC = (int)VRDevices.All.First(d => d.serialNumber == "C").index;
         Assert.Equal(("C", indexOfC), (TrackersManager.GetTracker(0).ID, TrackersManager.GetTracker(0).SteamVR_Index));
+        Assert.Same(GameObject.Find("Tracker_C").transform, TrackersManager.GetTrackerTransform(0));
         Assert.Equal("B", TrackersManager.GetTracker(1).ID);
         Assert.True(TrackersManager.AreAllTrackersConnected() && TrackersManager.IsTrackerConnected(0));
     }

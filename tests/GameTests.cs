@@ -121,19 +121,19 @@ public class GameTests
     {
         World.Start(1);
         World.Run("wait 0.1", "toggle advancedSettings on", "slide timeBeforeDisappear 2", "click buttonStart", "wait 3");
-        World.Run("hit 0 0", "wait 2.1");
+        World.Run("hit 0 0", "wait 1.8");
         SpawnerTarget target = Assert.Single(Spawned());
-        World.Run("wait 1.8");
         Assert.InRange(Model(target).localScale.x, 0.5f, 0.99f);
+        World.Run("wait 0.9");
         Assert.Equal(0, Variables.nbMissedTarget);
         Assert.False(target.isBeingDead);
-        World.Run("wait 0.2");
+        World.Run("wait 0.5");
         Assert.Equal(1, Variables.nbMissedTarget);
         Assert.True(target.isBeingDead);
         Assert.Equal("50", Text("scoreText"));
-        World.Run("wait 1");
+        World.Run("wait 0.4");
         Assert.InRange(Model(target).localScale.x, 0.3f, 0.7f);
-        World.Run("wait 1.1");
+        World.Run("wait 0.6");
         Assert.NotSame(target, Assert.Single(Spawned()));
     }
 
@@ -294,6 +294,13 @@ public class GameTests
         World.Run("hit 0.1 0", "wait 0.1");
         Assert.Equal(18f, Variables.specialScore);
         Assert.Equal("18", Text("ScoreSpecial"));
+
+        World.Run("slide amplitude 10", "wait 4");
+        start = special.transform.position;
+        World.Run("wait 0.5");
+        Assert.Empty(Engine.Errors);
+        Assert.Equal((0f, 0f), (start.x, special.transform.position.x));
+        Assert.InRange(Mathf.Abs(special.transform.position.y - start.y), 0.2f, 0.55f);
     }
 
     [Fact]
@@ -327,6 +334,10 @@ public class GameTests
         camera.localRotation = Quaternion.Euler(0, -90, 0);
         World.Run("wait 0.1");
         Assert.True(GameObject.Find("rightArrow") && !GameObject.Find("leftArrow"));
+        camera.position = Spawned()[0].transform.position - new Vector3(Mathf.Sin(30 * Mathf.Deg2Rad), 0, Mathf.Cos(30 * Mathf.Deg2Rad)) * 5;
+        camera.localRotation = Quaternion.Euler(0, 200, 0);
+        World.Run("wait 0.1");
+        Assert.True(GameObject.Find("leftArrow") && !GameObject.Find("rightArrow"));
         World.Run("select modes 1", "wait 2.6");
         Assert.Single(Spawned());
         Assert.False(GameObject.Find("leftArrow") || GameObject.Find("rightArrow"));

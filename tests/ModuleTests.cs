@@ -163,6 +163,7 @@ public class ModuleTests
         AStep step = new AStep(module.ParameterManager);
         Assert.True(step.Clone() == step && step != new AStep(step));
         Assert.True(step.ParameterManager["speed"] == parameter);
+        Assert.True(new HashSet<AParameter> { parameter }.Contains(clone) && new HashSet<ASubmodule> { module }.Contains(moduleClone) && new HashSet<AStep> { step }.Contains(step.Clone()));
     }
 
     [Fact]

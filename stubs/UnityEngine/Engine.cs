@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's player loop (UnityEngine): it calls the scripts' messages as Unity does
-// (Awake, Start, FixedUpdate, Update, coroutines, Invoke, Destroy at the end of the frame, scene loading,
+// (Awake, Start, FixedUpdate, Update, coroutines, Invoke, Destroy at the end of the frame with OnDestroy, scene loading,
 // OnApplicationQuit) on a fixed 0.02 s frame. No renderer, physics or animation: the host (Engine's public
 // part) builds the scenes, feeds input and collisions, and runs the frames.
 using System;
@@ -274,8 +274,12 @@ namespace UnityEngine
 
         static void Forget(Component c)
         {
+            if (c is MonoBehaviour b)
+            {
+                if (b.awoken && !b.destroyed) Call(b, "OnDestroy");
+                behaviours.Remove(b);
+            }
             c.destroyed = true;
-            if (c is MonoBehaviour b) behaviours.Remove(b);
         }
 
         internal static void KeepOnLoad(Object target)

@@ -19,6 +19,13 @@ namespace UnityEngine
         public static float Max(float a, float b) => a > b ? a : b;
         public static float Clamp(float value, float min, float max) => value < min ? min : value > max ? max : value;
         public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp(t, 0, 1);
+        /// <summary>The shortest difference between two angles in degrees, in -180..180.</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float delta = (target - current) % 360f;
+            if (delta < 0) delta += 360f;
+            return delta > 180f ? delta - 360f : delta;
+        }
     }
 
     public static class Random

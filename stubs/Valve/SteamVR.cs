@@ -154,6 +154,8 @@ namespace Valve.VR.InteractionSystem
             attached.Add(objectToAttach);
         }
 
+        public bool ObjectIsAttached(GameObject go) => attached.Contains(go);
+
         public void DetachObject(GameObject objectToDetach)
         {
             if (attached.Remove(objectToDetach)) objectToDetach.transform.parent = null;

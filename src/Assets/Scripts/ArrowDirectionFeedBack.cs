@@ -41,7 +41,7 @@ public class ArrowDirectionFeedBack : MonoBehaviour
         float angleFromPointToForward = Vector2.SignedAngle(new Vector2(0, 1), flatDirection);
         float angle = Vector2.Angle(flatCameraForward, flatDirection);
 
-        if ((angleToPoint+angleFromPointToForward) > 0 && angle > Variables.fov)
+        if (Mathf.DeltaAngle(0, angleToPoint+angleFromPointToForward) > 0 && angle > Variables.fov)
         {
             ShowLeft();
         } else if (angle > Variables.fov)

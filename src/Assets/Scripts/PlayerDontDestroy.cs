@@ -10,6 +10,11 @@ public class PlayerDontDestroy : MonoBehaviour
 
     }
 
+    private void OnDestroy()
+    {
+        SceneManager.sceneLoaded -= OnSceneLoaded;
+    }
+
     void OnSceneLoaded(Scene scene, LoadSceneMode mode) //Si on est dans la scène 0 = start game.
     {
         if (scene.buildIndex == 0)

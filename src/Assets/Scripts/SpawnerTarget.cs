@@ -194,7 +194,6 @@ public class SpawnerTarget : MonoBehaviour
             timer += Time.deltaTime;
             _modelCurrentTarget.transform.localScale = scaleWanted * moreScale * (timer / seconds);
             _modelCurrentTarget.transform.position = new Vector3(originalPosition.x, originalPosition.y - scaleWanted.y * moreScale * 5 * (1.0f- (timer / seconds)), originalPosition.z);
-            yield return new WaitForEndOfFrame();
         }
 
         _modelCurrentTarget.transform.localScale = scaleWanted * moreScale;
@@ -229,7 +228,6 @@ public class SpawnerTarget : MonoBehaviour
             timer += Time.deltaTime;
             _modelCurrentTarget.transform.localScale = scaleWanted * moreScale * (1.0f - (timer / seconds));
             _modelCurrentTarget.transform.position = new Vector3(originalPosition.x, originalPosition.y - scaleWanted.y * moreScale * 5 * (timer / seconds), originalPosition.z);
-            yield return new WaitForEndOfFrame();
         }
 
         _modelCurrentTarget.transform.localScale = new Vector3(0,0,0);
@@ -266,7 +264,6 @@ public class SpawnerTarget : MonoBehaviour
 
             timer += Time.deltaTime;
             _modelCurrentTarget.transform.localScale = scaleWanted * moreScale * (timer / seconds);
-            yield return new WaitForEndOfFrame();
         }
 
         _modelCurrentTarget.transform.localScale = scaleWanted * moreScale;
@@ -302,7 +299,6 @@ public class SpawnerTarget : MonoBehaviour
 
                 timer += Time.deltaTime;
                 _modelCurrentTarget.transform.localScale = scaleWanted * moreScale * (1.0f - (timer / seconds));
-                yield return new WaitForEndOfFrame();
             }
 
             _modelCurrentTarget.transform.localScale = new Vector3(0, 0, 0);
@@ -341,7 +337,6 @@ public class SpawnerTarget : MonoBehaviour
                 }
 
                 timer += Time.deltaTime;
-                yield return new WaitForEndOfFrame();
             }
         }
 

@@ -137,7 +137,7 @@ public class SpecialTarget : MonoBehaviour
                 else
                 {
                     dirHorizontal = 2;
-                    return voisinage[next][1];
+                    return voisinage[next][1] ?? prec;
                 }
             }
             else
@@ -148,7 +148,7 @@ public class SpecialTarget : MonoBehaviour
                 }
                 else
                 {
-                    return voisinage[next][2 + (pVertical + 1) % 2];
+                    return voisinage[next][2 + (pVertical + 1) % 2] ?? prec;
                 }
             }
         }
@@ -163,7 +163,7 @@ public class SpecialTarget : MonoBehaviour
                 else
                 {
                     dirHorizontal = 1;
-                    return voisinage[next][0];
+                    return voisinage[next][0] ?? prec;
                 }
             }
             else
@@ -174,7 +174,7 @@ public class SpecialTarget : MonoBehaviour
                 }
                 else
                 {
-                    return voisinage[next][2 + (pVertical + 1) % 2];
+                    return voisinage[next][2 + (pVertical + 1) % 2] ?? prec;
                 }
             }
         }
@@ -188,7 +188,7 @@ public class SpecialTarget : MonoBehaviour
                 }
                 else
                 {
-                    return voisinage[next][(pVertical + 1) % 2];
+                    return voisinage[next][(pVertical + 1) % 2] ?? prec;
                 }
             }
             else
@@ -199,7 +199,7 @@ public class SpecialTarget : MonoBehaviour
                 }
                 else
                 {
-                    return voisinage[next][2 + (pVertical + 1) % 2];
+                    return voisinage[next][2 + (pVertical + 1) % 2] ?? prec;
                 }
             }
         }

@@ -137,8 +137,8 @@ public class BowManager : MonoBehaviour
                 trackerRight.transform.parent.parent.localRotation = Quaternion.Euler(Variables.bowAngle, 0, 0);
                 trackerRight.transform.parent.parent.parent.localRotation = Quaternion.Euler(0, Variables.bowAngle2, 0);
 
-                trackerLeft.transform.parent.parent.localRotation = Quaternion.Euler(0, 0, Variables.bowAngle2);
-                trackerLeft.transform.parent.parent.parent.localRotation = Quaternion.Euler(-Variables.bowAngle, 0, 0);
+                trackerLeft.transform.parent.parent.localRotation = Quaternion.Euler(0, 0, Variables.bowAngle);
+                trackerLeft.transform.parent.parent.parent.localRotation = Quaternion.Euler(-Variables.bowAngle2, 0, 0);
             }
 
             if (Variables.isNocked && virtualTracker == false)
@@ -255,8 +255,9 @@ public class BowManager : MonoBehaviour
 
     private void SwapObject(Hand hand, GrabTypes grabType)
     {
-        hand.DetachObject(spawnedItem);
-        hand.otherHand.DetachObject(otherHandObjectToAttach);
+        Hand bowHand = hand.ObjectIsAttached(spawnedItem) ? hand : hand.otherHand;
+        bowHand.DetachObject(spawnedItem);
+        bowHand.otherHand.DetachObject(otherHandObjectToAttach);
 
         Destroy(spawnedItem);
         Destroy(otherHandObjectToAttach);

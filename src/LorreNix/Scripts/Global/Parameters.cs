@@ -179,7 +179,7 @@ namespace LorreNix.Parameters
                     ? value / sliderParameter.coefficient
                     : value;
             last_paramValue = this.sliderParameter.value;
-            last_sliderValue = Slider_AttachedSlider.value;
+            last_sliderValue = this.sliderParameter.value;
             Text_AttachedText.text = GetText();
         }
 
@@ -212,7 +212,7 @@ namespace LorreNix.Parameters
             float realValue = value * (sliderParameter.wholeNumbers ? sliderParameter.coefficient : 1);
             if (this.sliderParameter.value != realValue)
             {
-                last_sliderValue = this.sliderParameter.value;
+                last_sliderValue = realValue;
                 this.sliderParameter.value = realValue;
                 if(!blockEventEmission) OnValueChanged.Invoke(this.sliderParameter.value);
                 Text_AttachedText.text = GetText();
@@ -263,7 +263,7 @@ namespace LorreNix.Parameters
                     ? value / sliderParameter.coefficient
                     : value;
             last_paramValue = sliderParameter.value;
-            last_sliderValue = Slider_AttachedSlider.value;
+            last_sliderValue = sliderParameter.value;
             blockEventEmission = false;
             OnValueChanged.Invoke(this.sliderParameter.value);
             Text_AttachedText.text = GetText();

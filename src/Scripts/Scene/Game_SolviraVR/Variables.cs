@@ -110,7 +110,7 @@ public static class Variables
             this.scaleTargets = s;
             this.timeBeforeDisappear = td;
             this.timeBeforeAppear = ta;
-            this.env = env;
+            this.gw = env;
             this.targets = targets;
             this.showAmplitude = amplitude;
             this.shoulderStrech = stretch;

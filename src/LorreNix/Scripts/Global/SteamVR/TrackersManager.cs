@@ -135,8 +135,8 @@ namespace LorreNix.TrackerManager
         private string GetSteamVRDeviceID(uint index)
         {
             ETrackedPropertyError tracked_err = ETrackedPropertyError.TrackedProp_Success;
-            StringBuilder deviceId = new StringBuilder();
             int BUFF_SIZE = 32768;
+            StringBuilder deviceId = new StringBuilder(BUFF_SIZE);
 
             OpenVR.System.GetStringTrackedDeviceProperty(index, ETrackedDeviceProperty.Prop_SerialNumber_String, deviceId, (uint)BUFF_SIZE, ref tracked_err);
 
@@ -296,6 +296,7 @@ namespace LorreNix.TrackerManager
             //If no tracker used, there is no need to find any tracker
             if (_usedTrackers.Count == 0)
             {
+                _enoughTrackerDetected = true;
                 return true;
             }
 
@@ -348,6 +349,7 @@ namespace LorreNix.TrackerManager
                     if (detectedActiveTrackers.Count > 0)
                     {
                         item.ID = detectedActiveTrackers[0].ID;
+                        item.transform = detectedActiveTrackers[0].transform;
                         item.SetIndex(detectedActiveTrackers[0].SteamVR_Index);
                         detectedActiveTrackers.RemoveAt(0);
                     }
@@ -423,7 +425,7 @@ namespace LorreNix.TrackerManager
             if (SteamVR_Index != trackerIndex)
             {
                 this.SteamVR_Index = trackerIndex;
-                if (transform)
+                if (transform && trackerIndex != -1)
                 {
                     transform.gameObject.SetActive(true);
                 }

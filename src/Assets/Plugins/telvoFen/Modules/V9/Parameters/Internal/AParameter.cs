@@ -156,14 +156,7 @@ namespace LorreNix.Parameters
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode() ^
-                this.Name.GetHashCode() ^
-                (this.Content != null ? this.Content.GetHashCode() : 0) ^
-                this.Visibility.GetHashCode() ^
-                this.ParamType.GetHashCode() ^
-                this.Suffix.GetHashCode() ^
-                this.Prefix.GetHashCode() ^
-                this.IsDirector.GetHashCode();
+            return this.Id.GetHashCode();
         }
     }
 }

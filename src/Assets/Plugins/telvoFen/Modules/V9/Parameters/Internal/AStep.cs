@@ -80,7 +80,7 @@ namespace LorreNix.Parameters
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode() ^ this.ParameterManager.GetHashCode();
+            return this.Id.GetHashCode();
         }
     }
 }

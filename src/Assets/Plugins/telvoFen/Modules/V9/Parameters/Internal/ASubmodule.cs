@@ -99,7 +99,7 @@ namespace LorreNix.Parameters
 
         public override int GetHashCode()
         {
-            return this.Id.GetHashCode() ^ this.Name.GetHashCode() ^ this.ParameterManager.GetHashCode();
+            return this.Id.GetHashCode();
         }
     }
 }
