@@ -276,7 +276,7 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour b)
             {
-                if (b.awoken && !b.destroyed) Call(b, "OnDestroy");
+                if (b.awoken) Call(b, "OnDestroy");
                 behaviours.Remove(b);
             }
             c.destroyed = true;
