@@ -18,7 +18,7 @@ public static class Game
     public const string Commands = "wait SECONDS | show | press NAME | axis NAME VALUE | click NAME | toggle NAME on|off | slide NAME VALUE | select NAME INDEX"
         + " | hit X Y | controller left|right on|off | tracker SERIAL on|off | language NAME | scene N";
 
-    /// <summary>An empty world with the headset and both controllers connected, then the given scene.</summary>
+    /// <summary>An empty world with the headset and both controllers connected, then the given scene and its first frame, as it is first shown.</summary>
     public static void Start(int scene = 0)
     {
         Engine.Reset();
@@ -29,6 +29,7 @@ public static class Game
         VRDevices.Add(ETrackedDeviceClass.Controller, "LHR-RIGHT", "vr_controller_vive_1_5", "product 2 rev 1.0.0 lot 2020/01/01 0", SteamVR_Input_Sources.RightHand);
         Engine.SceneBuilder = Scenes.Build;
         Engine.LoadScene(scene);
+        Engine.Frame();
     }
 
     /// <summary>Runs one command and returns what it prints ("" for none).</summary>

@@ -14,6 +14,7 @@ public class MenuTests
     public void MenuSetUpReachesTheGame() // J1
     {
         World.Start();
+        Assert.Contains("text timer: \"300 s\"", World.Run("show"));
         Assert.False(World.Get<Toggle>("advancedSettings").isOn || World.Get<Slider>("scale").interactable);
         World.Run("wait 0.1", "toggle advancedSettings on", "toggle togglesDifficulty2 on");
         Assert.Equal(Variables.Level.NORMAL, Variables.currentLevel);
@@ -96,10 +97,10 @@ public class MenuTests
     {
         string skipped = RunProgram("--gpv3", "wait 0.2\n");
         Assert.Contains("[GPV3] Menu : AutoStart triggered", skipped);
-        Assert.Contains("t=0.20s scene=1", skipped);
+        Assert.Contains("t=0.22s scene=1", skipped);
 
         string menu = RunProgram("", "wait 0.2\nshow\n");
-        Assert.Contains("t=0.20s scene=0", menu);
+        Assert.Contains("t=0.22s scene=0", menu);
         Assert.Contains("image AutoStart: fill 1.00 (disabled)", menu);
         Assert.DoesNotContain("AutoStart triggered", menu);
     }
