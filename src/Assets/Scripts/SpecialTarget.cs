@@ -4,7 +4,7 @@ using UnityEngine;
 
 [RequireComponent(typeof(SpawnerTarget))]
 /// <summary>
-/// This script is used to make neighxor relationship between spawners
+/// This script is used to make neighbour relationship between spawners
 /// </summary>
 public class SpecialTarget : MonoBehaviour
 {

@@ -92,7 +92,7 @@ public static class Variables
         public float timeBeforeDisappear;
         public float timeBeforeAppear;
         public float shoulderStrech;
-        private GameObject gw;
+        private GameObject _env;
         public GameObject targets;
         public bool showAmplitude;
         public bool aimAssist;
@@ -100,8 +100,8 @@ public static class Variables
 
         public GameObject env
         {
-            get { return gw; }
-            set { this.gw = value; }
+            get { return _env; }
+            set { this._env = value; }
         }
 
         public LevelOptions(int m, float s, float td, float ta, GameObject env, GameObject targets, bool amplitude, float stretch, bool aimAssist)
@@ -110,7 +110,7 @@ public static class Variables
             this.scaleTargets = s;
             this.timeBeforeDisappear = td;
             this.timeBeforeAppear = ta;
-            this.gw = env;
+            this._env = env;
             this.targets = targets;
             this.showAmplitude = amplitude;
             this.shoulderStrech = stretch;
