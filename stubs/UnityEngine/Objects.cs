@@ -53,7 +53,6 @@ namespace UnityEngine
         }
 
         public Transform transform => (Transform)components[0];
-        public GameObject gameObject => this;
         public bool activeSelf => activeSelfValue;
         public bool activeInHierarchy => activeSelfValue && (transform.parent is null || transform.parent.gameObject.activeInHierarchy);
         internal bool IsAsset => isAsset || (!(transform.parent is null) && transform.parent.gameObject.IsAsset);

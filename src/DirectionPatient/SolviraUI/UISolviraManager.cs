@@ -122,7 +122,7 @@ public class UISolviraManager : MonoBehaviour
 
     public void SetControl (int c)
     {
-        Variables.isUsingTracker = ((c == 1) ? true : false);
+        Variables.isUsingTracker = c == 1;
     }
 
     public void SetUniqueControl (int c)
@@ -146,7 +146,7 @@ public class UISolviraManager : MonoBehaviour
         {
             togglesDifficulty[i].isOn = false;
         }
-        togglesDifficulty[(int)mode].isOn = true;
+        togglesDifficulty[mode].isOn = true;
 
         if (mode == 4)
         {
@@ -155,8 +155,8 @@ public class UISolviraManager : MonoBehaviour
         }
         else
         {
-            amplitudeV.gameObject.SetActive(false);
-            speed.gameObject.SetActive(false);
+            amplitudeV.SetActive(false);
+            speed.SetActive(false);
         }
 
         if (!Variables.levels[(Variables.Level)(mode)].showAmplitude)

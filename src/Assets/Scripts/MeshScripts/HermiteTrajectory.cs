@@ -49,17 +49,6 @@ public class HermiteTrajectory : MonoBehaviour
 
         for (int i = 0; i < controlPoints.Count-1; ++i)
         {
-            Vector3 nextNext;
-            Vector3 current = controlPoints[i];
-            Vector3 next = controlPoints[i + 1];
-            if (i > 0)
-            {
-                Vector3 prev = controlPoints[i - 1];
-            }
-            if(i < controlPoints.Count-2)
-            {
-                nextNext = controlPoints[i + 2];
-            }
             p1 = controlPoints[i];
             p2 = controlPoints[i + 1];
             if (i > 0)
@@ -115,7 +104,7 @@ public class HermiteTrajectory : MonoBehaviour
             return new Vector3(0,0,0);
         }
 
-        int factor = (int)(indice / (float)size);
+        int factor = (int)(indice / size);
         int left = (int)(indice - factor * size);
         
         p1 = ctrlPoints[factor];
@@ -137,10 +126,10 @@ public class HermiteTrajectory : MonoBehaviour
             m2 = ctrlPoints[factor + 1] - ctrlPoints[factor];
         }
 
-        float countFactor = 1 / (float)size;
+        float countFactor = 1 / size;
         if (factor == ctrlPoints.Count - 2)
         {
-            countFactor = 1 / (float)(size - 1);
+            countFactor = 1 / (size - 1);
         }
         // Create a smooth line with hermite curves.
         s = left * countFactor;

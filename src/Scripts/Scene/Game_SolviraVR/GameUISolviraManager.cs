@@ -113,7 +113,6 @@ public class GameUISolviraManager : MonoBehaviour
         float timeDisappear = Variables.timeBeforeDisappear;
         float stretch = Variables.maxPatientPull * 100;
         bool traj = Variables.showTrajectory;
-        float value = Variables.maxPatientPull * 100;
 
         scale.SetValue(Variables.scaleTargets * 100);
 
@@ -128,7 +127,7 @@ public class GameUISolviraManager : MonoBehaviour
         Variables.showTrajectory = traj;
 
 
-        shoulderStretch.SetValue(value);
+        shoulderStretch.SetValue(stretch);
 
 
         //To avoid a default value at 0 sometimes

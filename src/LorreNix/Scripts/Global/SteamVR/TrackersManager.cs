@@ -77,7 +77,7 @@ namespace LorreNix.TrackerManager
 
             for (uint index = 0; index < 16; index++)
             {
-                if((int)GetSerialNumber(index).err == 0)
+                if(GetSerialNumber(index).err == ETrackedPropertyError.TrackedProp_Success)
                 {
                     bool isTracker = IsTracker(index).isTracker;
                     if (isTracker)
@@ -98,8 +98,8 @@ namespace LorreNix.TrackerManager
                 OpenVR.System.GetStringTrackedDeviceProperty(openVRIndex,
                     ETrackedDeviceProperty.Prop_SerialNumber_String,
                     result, 64, ref error);
-                return (result: error == ETrackedPropertyError.TrackedProp_Success ? result.ToString() : null,
-                        error: error);
+                return (serial: error == ETrackedPropertyError.TrackedProp_Success ? result.ToString() : null,
+                        err: error);
             }
             catch (Exception)
             {
@@ -119,8 +119,8 @@ namespace LorreNix.TrackerManager
                     ETrackedDeviceProperty.Prop_RenderModelName_String,
                     result, 64, ref error);
                 return (
-                    result: error == ETrackedPropertyError.TrackedProp_Success ? result.ToString() : null,
-                    error: error);
+                    model: error == ETrackedPropertyError.TrackedProp_Success ? result.ToString() : null,
+                    err: error);
             }
             var deviceClass = OpenVR.System.GetTrackedDeviceClass(openVRIndex);
             var model = GetRenderModelName(openVRIndex);
@@ -371,7 +371,7 @@ namespace LorreNix.TrackerManager
                 var error = ETrackedPropertyError.TrackedProp_Success;
                 OpenVR.System.GetStringTrackedDeviceProperty(openVRIndex, property,
                     result, 64, ref error);
-                return (result: error == ETrackedPropertyError.TrackedProp_Success ? result.ToString() : null,
+                return (serial: error == ETrackedPropertyError.TrackedProp_Success ? result.ToString() : null,
                         error: error);
             }
             catch (Exception)

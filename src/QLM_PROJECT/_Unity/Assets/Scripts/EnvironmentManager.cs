@@ -80,7 +80,7 @@ public class EnvironmentManager : MonoBehaviour
         while (timer <= 1)
         {
             timer += Time.deltaTime;
-            ApplyAlphaView(1 - (timer));
+            ApplyAlphaView(1 - timer);
             yield return new WaitForEndOfFrame();
         }
         isInTransition = false;
@@ -93,7 +93,7 @@ public class EnvironmentManager : MonoBehaviour
         while (timer <= 1)
         {
             timer += Time.deltaTime;
-            ApplyAlphaView((timer));
+            ApplyAlphaView(timer);
             yield return new WaitForEndOfFrame();
         }
         LoadLvl(lvl);

@@ -27,7 +27,7 @@ public class ScoreSpecialManager : MonoBehaviour
     {
         if(_specialTarget.GetComponent<SpawnerTarget>().isSpawned && !_inAnimation)
         {
-            _specialTarget.GetComponent<SpawnerTarget>().GetArrowDirection.SetFollowTarget(_specialTarget.gameObject);
+            _specialTarget.GetComponent<SpawnerTarget>().GetArrowDirection.SetFollowTarget(_specialTarget);
         }
         else if(_specialTarget.GetComponent<SpawnerTarget>().isSpawned)
         {
