@@ -132,10 +132,10 @@ public class SpawnerTarget : MonoBehaviour
         endAppearCorout = false;
         if (!spawnFromFloor)
         {
-            _coroutAppear = StartCoroutine(Appear(instant ? 0.0f : 1.0f, mvtSelected));
+            _coroutAppear = StartCoroutine(Appear(instant ? 0.0f : timeAppear, mvtSelected));
         } else
         {
-            _coroutAppear = StartCoroutine(AppearFloor(instant ? 0.0f : 1.0f, mvtSelected));
+            _coroutAppear = StartCoroutine(AppearFloor(instant ? 0.0f : timeAppear, mvtSelected));
         }
         
 

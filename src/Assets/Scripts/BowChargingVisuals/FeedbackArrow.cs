@@ -25,7 +25,7 @@ public class FeedbackArrow : MonoBehaviour
         if(GetComponent<MeshRenderer>().enabled == true)
         {
             float d = (_player.transform.position - transform.position).magnitude; //distance sous forme vectorielle entre les deux points.
-            float dTan = 2 * Mathf.Tan((Mathf.PI/180) * _alpha) * d;
+            float dTan = 2 * Mathf.Tan(Mathf.Deg2Rad * _alpha) * d;
             Vector3 newScale = _arrow.transform.lossyScale;
             transform.localScale = new Vector3(dTan/newScale.x, dTan/ newScale.y, dTan/ newScale.z);
         }
