@@ -8,7 +8,7 @@ using Xunit;
 public class DeviceTests
 {
     [Fact]
-    public void TrackersDriveTheRig() // J14
+    public void TrackersDriveTheRig()
     {
         World.Start();
         World.Run("toggle togglesControllers1 on", "click startButton", "wait 0.1");
@@ -56,7 +56,7 @@ public class DeviceTests
     }
 
     [Fact]
-    public void TrackerRevisionsAndTheOverride() // J14: which revision is new, and a new tracker taking a lost one's place
+    public void TrackerRevisionsAndTheOverride() // which revision is new, and a new tracker taking a lost one's place
     {
         World.Start();
         uint Tracker(string serial, string revision) => VRDevices.Add(ETrackedDeviceClass.GenericTracker, serial, "{htc}vr_tracker_vive_3_0", revision).index;
@@ -81,7 +81,7 @@ public class DeviceTests
     }
 
     [Fact]
-    public void ControllersShowHandsAndBow() // J15
+    public void ControllersShowHandsAndBow()
     {
         World.Start();
         World.Run("controller left off", "scene 1", "wait 0.1");

@@ -16,7 +16,7 @@ public class GameTests
         .GetValue(World.Get<ResetView>("ResetView"));
 
     [Fact]
-    public void StartPauseResume() // J4
+    public void StartPauseResume()
     {
         World.Start(1);
         World.Run("wait 0.1", "click buttonStart", "wait 0.4");
@@ -56,7 +56,7 @@ public class GameTests
     }
 
     [Fact]
-    public void HitATarget() // J5, with the wall clock for the reaction time
+    public void HitATarget() // with the wall clock for the reaction time
     {
         World.Start(1, realTime: true);
         World.Run("wait 0.1", "click buttonStart", "wait 3.5");
@@ -82,7 +82,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ScoreRules() // J5: the panel before anything is counted, the accuracy floor, the score floor
+    public void ScoreRules() // the panel before anything is counted, the accuracy floor, the score floor
     {
         World.Start(1);
         World.Run("wait 0.1", "click buttonStart", "wait 3");
@@ -97,7 +97,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SpawnersFollowTheAmplitude() // J4, J8: the spawners inside the horizontal amplitude, and the next ones to spawn
+    public void SpawnersFollowTheAmplitude() // the spawners inside the horizontal amplitude, and the next ones to spawn
     {
         World.Start(1);
         World.Run("wait 0.1", "select modes 2", "wait 2.5");
@@ -117,7 +117,7 @@ public class GameTests
     }
 
     [Fact]
-    public void MissATarget() // J6
+    public void MissATarget()
     {
         World.Start(1);
         World.Run("wait 0.1", "toggle advancedSettings on", "slide timeBeforeDisappear 2", "click buttonStart", "wait 3");
@@ -138,7 +138,7 @@ public class GameTests
     }
 
     [Fact]
-    public void ChangeLevel() // J7
+    public void ChangeLevel()
     {
         World.Start(1);
         World.Run("wait 0.1", "click buttonStart", "wait 3.5", "select modes 3");
@@ -169,7 +169,7 @@ public class GameTests
     }
 
     [Fact]
-    public void InGameSettings() // J8
+    public void InGameSettings()
     {
         World.Start(1);
         Slider amplitude = World.Get<Slider>("amplitude");
@@ -203,7 +203,7 @@ public class GameTests
     }
 
     [Fact]
-    public void TimedSessionQuits() // J9
+    public void TimedSessionQuits()
     {
         World.Start(1);
         World.Run("wait 0.1", "toggle wantTimer on", "slide timer 10", "click buttonStart", "wait 5");
@@ -226,7 +226,7 @@ public class GameTests
     }
 
     [Fact]
-    public void Shortcuts() // J10
+    public void Shortcuts()
     {
         World.Start(1);
         World.Run("press PlayPause");
@@ -246,7 +246,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SwapTheBowHand() // J11
+    public void SwapTheBowHand()
     {
         World.Start(1);
         World.Run("wait 0.1");
@@ -261,7 +261,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SpecialMovingTarget() // J12
+    public void SpecialMovingTarget()
     {
         World.Start(1);
         Variables.highScore = 7;
@@ -304,7 +304,7 @@ public class GameTests
     }
 
     [Fact]
-    public void SpecialTimerKeepsTheHighScore() // J12, with a timer
+    public void SpecialTimerKeepsTheHighScore() // with a timer
     {
         World.Start(1);
         World.Run("wait 0.1", "toggle wantTimer on", "slide timer 10", "select modes 4", "wait 2.5", "click buttonStart", "wait 0.5");
@@ -320,7 +320,7 @@ public class GameTests
     }
 
     [Fact]
-    public void DirectionArrow() // J13
+    public void DirectionArrow()
     {
         World.Start(1);
         World.Run("wait 0.1", "toggle advancedSettings on", "select modes 2", "slide amplitude 90", "slide arrowDir 40", "click buttonStart", "wait 2.6");
@@ -344,7 +344,7 @@ public class GameTests
     }
 
     [Fact]
-    public void RecenterTheView() // J16
+    public void RecenterTheView()
     {
         World.Start(1);
         int recentered = 0;
@@ -360,7 +360,7 @@ public class GameTests
     }
 
     [Fact]
-    public void RecenterWithoutTheRig() // J16: with the headset's camera gone, the rig stays and the event does not fire
+    public void RecenterWithoutTheRig() // with the headset's camera gone, the rig stays and the event does not fire
     {
         World.Start(1);
         int recentered = 0;

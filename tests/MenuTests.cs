@@ -11,7 +11,7 @@ public class MenuTests
     static bool Shown(string name) => GameObject.Find(name) != null;
 
     [Fact]
-    public void MenuSetUpReachesTheGame() // J1
+    public void MenuSetUpReachesTheGame()
     {
         World.Start();
         Assert.Contains("text timer: \"300 s\"", World.Run("show"));
@@ -58,7 +58,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void MenuSettersSetTheirVariables() // J1: the setters that no menu widget above reached
+    public void MenuSettersSetTheirVariables() // the setters that no menu widget above reached
     {
         World.Start();
         UISolviraManager menu = World.Get<UISolviraManager>("UISolviraManager");
@@ -93,7 +93,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void Gpv3SkipsTheMenu() // J2
+    public void Gpv3SkipsTheMenu()
     {
         string skipped = RunProgram("--gpv3", "wait 0.2\n");
         Assert.Contains("[GPV3] Menu : AutoStart triggered", skipped);
@@ -106,7 +106,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void ExerciseAutostart() // J3
+    public void ExerciseAutostart()
     {
         string started = RunProgram("--autostart 1", "scene 1\nwait 0.5\nshow\nwait 2\nshow\n");
         Assert.Contains("Autostart timer set to 1", started);
@@ -126,7 +126,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void LogoAndLanguage() // J19
+    public void LogoAndLanguage()
     {
         World.Start(0, realTime: true);
         World.Run("language French", "wait 0.1");

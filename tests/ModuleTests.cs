@@ -10,7 +10,7 @@ using Xunit;
 public class ModuleTests
 {
     [Fact]
-    public void TrajectoryLine() // J17
+    public void TrajectoryLine()
     {
         World.Start(1);
         HermiteTrajectory trajectory = World.Get<HermiteTrajectory>("HermiteTrajectory");
@@ -34,7 +34,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void GaugeAndArrowColour() // J17
+    public void GaugeAndArrowColour()
     {
         World.Start(1);
         GameObject bow = new GameObject("Longbow"), plane = new GameObject("jaugePlane"), colour = new GameObject("jaugeColor", typeof(MeshRenderer));
@@ -61,7 +61,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void StuckArrowMarker() // J17
+    public void StuckArrowMarker()
     {
         World.Start(1);
         World.Run("wait 0.1", "click buttonStart", "wait 4.5", "hit 0 0", "wait 0.02");
@@ -75,7 +75,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void MeansAndCurves() // J17
+    public void MeansAndCurves()
     {
         DynamicTimedMean mean = new DynamicTimedMean(1);
         Assert.Throws<NotSupportedException>(() => mean.Mean);
@@ -104,7 +104,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void SliderBlockFollowsTheParametersManager() // J18
+    public void SliderBlockFollowsTheParametersManager()
     {
         World.Start();
         GameObject holder = new GameObject("ParametersManager"), go = new GameObject("block", typeof(Slider), typeof(Text));
@@ -135,7 +135,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void ParametersSerializeAndClone() // J18
+    public void ParametersSerializeAndClone()
     {
         SliderParameter slider = SliderParameter.FromSerialiezedObject(new SliderParameter { minValue = 1, maxValue = 9, value = 4, wholeNumbers = true, coefficient = 2 }.ToSerialiezedObject());
         Assert.Equal((1f, 9f, 4f, true, 2f), (slider.minValue, slider.maxValue, slider.value, slider.wholeNumbers, slider.coefficient));
@@ -167,7 +167,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void SceneHousekeeping() // J20
+    public void SceneHousekeeping()
     {
         World.Start(1);
         GameObject player = GameObject.Find("Player");
@@ -191,7 +191,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void SmallBehaviours() // J20
+    public void SmallBehaviours()
     {
         World.Start(1);
         GameObject remover = new GameObject("Floor", typeof(RemoveArrowProjectile)), arrow = UnityEngine.Object.Instantiate(Scenes.ArrowPrefab), stick = new GameObject("Stick");
@@ -225,7 +225,7 @@ public class ModuleTests
     }
 
     [Fact]
-    public void CommandLineAndFeatures() // J21
+    public void CommandLineAndFeatures()
     {
         World.Start();
         CommandLineArgs.Add("--Autostart");
